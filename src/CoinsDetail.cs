@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class CoinsDetail
+{
+    public GameObject packageAmountlbl;
+    public GameObject PackageCoinslbl;
+}
