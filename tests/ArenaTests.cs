@@ -157,7 +157,7 @@ public class ArenaTests : GameTest
         {
             car.objectRigidbody.isKinematic = true;
             car.objectRigidbody.velocity = Vector3.zero;
-            for (int i = 0; i < 100; i++) car.SetVehicleControllerControls(0f, 1f, 0f, 0f);
+            for (int i = 0; i < 150; i++) car.SetVehicleControllerControls(0f, 1f, 0f, 0f);
         }
 
         Assert.True(ManagerOperations.instance.HUD.GetComponent<HUDMenuEventListner>().respawnButton.activeSelf);
