@@ -25,7 +25,7 @@ public static class Game
         for (int i = 0; i < 4; i++) Prefab("OpponentCar" + i, go => BuildCar(go, bullet));
         Prefab("Player", BuildPerson);
         Prefab("Opponent", BuildPerson);
-        Prefab("SpellFantasy", go => go.AddComponent<ParticleSystem>());
+        Prefab("SpellFantasy", go => { go.tag = "Fireworks"; go.AddComponent<ParticleSystem>(); });
 
         Screen("MenusNew/LEVELSELECTION", BuildLevelSelection);
         Screen("MenusNew/LEVELSETTINGS", BuildSettings);
