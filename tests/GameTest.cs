@@ -25,7 +25,7 @@ public abstract class GameTest
     }
 
     protected static GameManager Manager { get { return SingeltonBase<GameManager>.Instance; } }
-    protected static GameManager.GameState State { get { return Manager.GetCurrentGameState(); } }
+    protected static GameManager.GameState Current { get { return Manager.GetCurrentGameState(); } }
     protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
     protected static CarStatus Car(int slot) { return ManagerOperations.instance.carAccounts.cars[slot]; }
     protected static PersonController Player { get { return ManagerOperations.instance.personAccounts.player; } }

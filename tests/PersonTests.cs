@@ -47,7 +47,7 @@ public class PersonTests : GameTest
         arena.personAccounts.RespawnPerson(Player);
         Assert.Equal(CameraType.GivingRoundView, arena.personAccounts.cameraController.cameraType);
         Engine.Run(1.1f);
-        Assert.Equal(GameManager.GameState.CRASHED, State);
+        Assert.Equal(GameManager.GameState.CRASHED, Current);
     }
 
     [Fact]
@@ -70,12 +70,12 @@ public class PersonTests : GameTest
         ManagerOperations arena = Arena(seconds: 6.5f);
         foreach (PersonStatus opponent in arena.personAccounts.enemies.Take(2)) arena.personAccounts.DeclareDead(opponent.personController);
         Engine.Run(1.1f);
-        Assert.NotEqual(GameManager.GameState.LEVELCOMPLETE, State);
+        Assert.NotEqual(GameManager.GameState.LEVELCOMPLETE, Current);
 
         arena.personAccounts.DeclareDead(arena.personAccounts.enemies[2].personController);
         Engine.Run(1.1f);
 
-        Assert.Equal(GameManager.GameState.LEVELCOMPLETE, State);
+        Assert.Equal(GameManager.GameState.LEVELCOMPLETE, Current);
         UserPrefs.Load();
         Assert.Equal(2, UserPrefs.unlockLevelsArrays[0]);
     }
@@ -87,7 +87,7 @@ public class PersonTests : GameTest
         arena.personAccounts.DeclareDead(Player);
         Engine.Run(1.1f);
 
-        Assert.Equal(GameManager.GameState.CRASHED, State);
+        Assert.Equal(GameManager.GameState.CRASHED, Current);
         Assert.NotNull(Find<LevelCrashMenuLocalize>());
         Assert.False(arena.HUD.activeSelf);
     }
@@ -102,6 +102,6 @@ public class PersonTests : GameTest
         arena.personAccounts.CheckIfGameOver();
         Engine.Run(1.1f);
 
-        Assert.Equal(GameManager.GameState.CRASHED, State);
+        Assert.Equal(GameManager.GameState.CRASHED, Current);
     }
 }

@@ -71,7 +71,7 @@ public class RosterTests : GameTest
         arena.carAccounts.DeclareDead(Car(0).carController);
         Assert.False(Car(0).IsAlive());
         Engine.Run(1.1f);
-        Assert.Equal(GameManager.GameState.CRASHED, State);
+        Assert.Equal(GameManager.GameState.CRASHED, Current);
         Assert.NotNull(Find<LevelCrashMenuLocalize>());
     }
 

@@ -11,7 +11,7 @@ public class StartTests : GameTest
 
         Assert.Contains("loaded CrashOfCars_A, state GAMEPLAY", output);
         Assert.Contains("player got into car 0", output);
-        Assert.True(State == GameManager.GameState.CRASHED || State == GameManager.GameState.LEVELCOMPLETE);
+        Assert.True(Current == GameManager.GameState.CRASHED || Current == GameManager.GameState.LEVELCOMPLETE);
         Assert.Empty(Engine.exceptions);
     }
 
