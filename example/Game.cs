@@ -33,7 +33,7 @@ public static class Game
         Screen("MenusNew/CRASHED", go => go.AddComponent<LevelCrashMenuLocalize>().penalties = Label(go, "Penalties"));
         Screen("MenusNew/UNLOCKMODES", go => go.AddComponent<UnlockModesEventListner>());
         Screen("MenusNew/Loading", BuildLoading);
-        Prefab("Pause", BuildPause);
+        Prefab("Pause", go => ControlWidgets(go.AddComponent<PauseMenuEventListner>()));
         Prefab("Enjoy", go => go.AddComponent<LevelEnjoyMenuEventListner>());
         Prefab("OutOfCoins", go => go.AddComponent<LevelOutOfCoins>());
         Prefab("NewEpisode", go => go.AddComponent<NewEpisodeUnlocked>().lblEpisodeName = Label(go, "EpisodeName"));
@@ -165,48 +165,30 @@ public static class Game
         }
     }
 
-    // The sound button and the three control choices with their markers, shared by settings and pause.
-    static GameObject[] ControlWidgets(GameObject go)
+    // The sound button and the three control choices with their markers, which the settings and
+    // pause screens name alike: filled by field name, as the editor does.
+    static void ControlWidgets(MonoBehaviour screen)
     {
-        GameObject sound = SpriteButton(go, "Sound");
+        GameObject sound = SpriteButton(screen.gameObject, "soundBtn");
         sound.AddComponent<UIPlaySound>().enabled = false;
         sound.AddComponent<UIButton>();
-        return new[]
+        screen.GetType().GetField("soundBtn").SetValue(screen, sound);
+        foreach (string control in new[] { "touch", "steer", "tilt" })
         {
-            sound, SpriteButton(go, "Touch"), SpriteButton(go, "Steer"), SpriteButton(go, "Tilt"),
-            Child(go, "TouchSelected"), Child(go, "SteerSelected"), Child(go, "TiltSelected"),
-        };
+            screen.GetType().GetField(control + "Control").SetValue(screen, SpriteButton(screen.gameObject, control + "Control"));
+            screen.GetType().GetField(control + "Selected").SetValue(screen, Child(screen.gameObject, control + "Selected"));
+        }
     }
 
     static void BuildSettings(GameObject go)
     {
         LevelSettingsMenuEventListner settings = go.AddComponent<LevelSettingsMenuEventListner>();
-        GameObject[] w = ControlWidgets(go);
-        settings.soundBtn = w[0];
-        settings.touchControl = w[1];
-        settings.steerControl = w[2];
-        settings.tiltControl = w[3];
-        settings.touchSelected = w[4];
-        settings.steerSelected = w[5];
-        settings.tiltSelected = w[6];
+        ControlWidgets(settings);
         settings.coinsLabel = Label(go, "Coins");
         settings.high = SpriteButton(go, "High");
         settings.med = SpriteButton(go, "Medium");
         settings.low = SpriteButton(go, "Low");
         settings.isSettingMenu = true;
-    }
-
-    static void BuildPause(GameObject go)
-    {
-        PauseMenuEventListner pause = go.AddComponent<PauseMenuEventListner>();
-        GameObject[] w = ControlWidgets(go);
-        pause.soundBtn = w[0];
-        pause.touchControl = w[1];
-        pause.steerControl = w[2];
-        pause.tiltControl = w[3];
-        pause.touchSelected = w[4];
-        pause.steerSelected = w[5];
-        pause.tiltSelected = w[6];
     }
 
     static void BuildStore(GameObject go)
