@@ -130,6 +130,10 @@ public class ArenaTests : GameTest
         Assert.NotEqual(CarAIMode.ReturningToArena, car.carAIMode);
         Assert.Equal(0.5f, car.objectRigidbody.drag);
         Assert.True(CommonMethods.instance.IsWithInTheBoundries(car.transform.position));
+
+        car.gameObject.SendMessage("OnTriggerEnter", ManagerOperations.instance.spawningArea);
+        Assert.Equal(CarAIMode.ReturningToArena, car.carAIMode);
+        Assert.Equal(2f, car.objectRigidbody.drag);
     }
 
     [Fact]
