@@ -90,14 +90,15 @@ namespace UnityEngine
 
             Collider[] colliders = live.OfType<Collider>().Where(c => c.enabled).ToArray();
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
-            Dictionary<(GameObject, GameObject), List<(Collider, Collider)>> hits = new Dictionary<(GameObject, GameObject), List<(Collider, Collider)>>();
+            Dictionary<(GameObject, GameObject), List<(Collider, Collider, Vector3)>> hits = new Dictionary<(GameObject, GameObject), List<(Collider, Collider, Vector3)>>();
             for (int i = 0; i < colliders.Length; i++)
             {
                 for (int j = i + 1; j < colliders.Length; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
                     Rigidbody bodyA = a.attachedRigidbody, bodyB = b.attachedRigidbody;
-                    if ((bodyA == null && bodyB == null) || (bodyA != null && bodyA == bodyB) || !Overlap(a, b)) continue;
+                    Vector3 point;
+                    if ((bodyA == null && bodyB == null) || (bodyA != null && bodyA == bodyB) || !Overlap(a, b, out point)) continue;
                     now.Add((a, b));
                     if (a.isTrigger || b.isTrigger)
                     {
@@ -107,14 +108,14 @@ namespace UnityEngine
                         continue;
                     }
                     (GameObject, GameObject) key = (Receiver(a, bodyA), Receiver(b, bodyB));
-                    if (!hits.ContainsKey(key)) hits[key] = new List<(Collider, Collider)>();
-                    hits[key].Add((a, b));
+                    if (!hits.ContainsKey(key)) hits[key] = new List<(Collider, Collider, Vector3)>();
+                    hits[key].Add((a, b, point));
                 }
             }
             // One OnCollisionEnter a side for each pair of bodies that was not touching before.
-            foreach (KeyValuePair<(GameObject, GameObject), List<(Collider, Collider)>> hit in hits)
+            foreach (KeyValuePair<(GameObject, GameObject), List<(Collider, Collider, Vector3)>> hit in hits)
             {
-                if (hit.Value.Any(pair => touching.Contains(pair))) continue;
+                if (hit.Value.Any(pair => touching.Contains((pair.Item1, pair.Item2)))) continue;
                 Collider a = hit.Value[0].Item1, b = hit.Value[0].Item2;
                 Vector3 velocityA = a.attachedRigidbody != null ? a.attachedRigidbody.velocity : Vector3.zero;
                 Vector3 velocityB = b.attachedRigidbody != null ? b.attachedRigidbody.velocity : Vector3.zero;
@@ -124,33 +125,27 @@ namespace UnityEngine
             touching = now;
         }
 
-        static Collision Make(List<(Collider, Collider)> pairs, bool swap, Vector3 relativeVelocity, GameObject other)
+        static Collision Make(List<(Collider, Collider, Vector3)> pairs, bool swap, Vector3 relativeVelocity, GameObject other)
         {
             ContactPoint[] contacts = pairs.Select(p => new ContactPoint
             {
                 thisCollider = swap ? p.Item2 : p.Item1,
                 otherCollider = swap ? p.Item1 : p.Item2,
-                point = ContactPointBetween(p.Item1, p.Item2),
+                point = p.Item3,
             }).ToArray();
             return new Collision { relativeVelocity = relativeVelocity, contacts = contacts, gameObject = other, collider = contacts[0].otherCollider };
         }
 
-        static bool Overlap(Collider a, Collider b)
-        {
-            Vector3 minA, maxA, minB, maxB;
-            a.WorldBounds(out minA, out maxA);
-            b.WorldBounds(out minB, out maxB);
-            return minA.x <= maxB.x && maxA.x >= minB.x && minA.y <= maxB.y && maxA.y >= minB.y && minA.z <= maxB.z && maxA.z >= minB.z;
-        }
-
-        static Vector3 ContactPointBetween(Collider a, Collider b)
+        // Whether the two boxes overlap; the contact point is the middle of their overlap.
+        static bool Overlap(Collider a, Collider b, out Vector3 point)
         {
             Vector3 minA, maxA, minB, maxB;
             a.WorldBounds(out minA, out maxA);
             b.WorldBounds(out minB, out maxB);
             Vector3 low = new Vector3(Mathf.Max(minA.x, minB.x), Mathf.Max(minA.y, minB.y), Mathf.Max(minA.z, minB.z));
             Vector3 high = new Vector3(Mathf.Min(maxA.x, maxB.x), Mathf.Min(maxA.y, maxB.y), Mathf.Min(maxA.z, maxB.z));
-            return (low + high) * 0.5f;
+            point = (low + high) * 0.5f;
+            return low.x <= high.x && low.y <= high.y && low.z <= high.z;
         }
     }
 

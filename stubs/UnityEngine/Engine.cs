@@ -158,15 +158,7 @@ namespace UnityEngine
 
         internal static void AwakePending()
         {
-            foreach (GameObject go in objects.ToArray())
-            {
-                if (go.destroyed || !go.activeInHierarchy) continue;
-                foreach (Component c in go.components.ToArray())
-                {
-                    MonoBehaviour mb = c as MonoBehaviour;
-                    if (mb != null && !mb.awoken && !mb.destroyed) Wake(mb);
-                }
-            }
+            foreach (MonoBehaviour mb in Behaviours()) if (!mb.awoken) Wake(mb);
         }
 
         static void Wake(MonoBehaviour mb)
