@@ -33,7 +33,7 @@ public static class Game
         Screen("MenusNew/CRASHED", go => go.AddComponent<LevelCrashMenuLocalize>().penalties = Label(go, "Penalties"));
         Screen("MenusNew/UNLOCKMODES", go => go.AddComponent<UnlockModesEventListner>());
         Screen("MenusNew/Loading", BuildLoading);
-        Prefab("Pause", go => ControlWidgets(go.AddComponent<PauseMenuEventListner>()));
+        Screen("MenusNew/PAUSE", go => ControlWidgets(go.AddComponent<PauseMenuEventListner>()));
         Prefab("Enjoy", go => go.AddComponent<LevelEnjoyMenuEventListner>());
         Prefab("OutOfCoins", go => go.AddComponent<LevelOutOfCoins>());
         Prefab("NewEpisode", go => go.AddComponent<NewEpisodeUnlocked>().lblEpisodeName = Label(go, "EpisodeName"));

@@ -21,6 +21,16 @@ public class CarouselEventListenerNew : MonoBehaviour
         UserPrefs.Save();
     }
 
+    /// <summary>An episode item's press: an episode with an unlocked level becomes the current one.</summary>
+    public void SelectEpisode(int episodeNumber)
+    {
+        if (UserPrefs.unlockLevelsArrays[episodeNumber - 1] > 0)
+        {
+            SingeltonBase<GameManager>.Instance.ChangeState(GameManager.SoundState.BUTTONCLICKSOUND);
+            UserPrefs.currentEpisode = episodeNumber;
+        }
+    }
+
     public void updateOverlay()
     {
         for (int i = 0; i < episodeLocks.Length; i++)

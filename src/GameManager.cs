@@ -5,8 +5,8 @@ using CarDerby2017;
 
 /// <summary>
 /// The game's state and sound switch. A state's screen is the prefab at Resources
-/// MenusNew/&lt;STATE&gt;, made the first time the state is entered and kept. Leaving a state hides its
-/// screen, except for an ad (SHOWAD), which shows over it.
+/// MenusNew/&lt;STATE&gt;, made when the state is entered unless a live one is held. Leaving a state
+/// destroys its screen, except for an ad (SHOWAD), which shows over it, or the same state again.
 /// </summary>
 public class GameManager : SingeltonBase<GameManager>
 {
@@ -34,6 +34,7 @@ public class GameManager : SingeltonBase<GameManager>
         RATEUS,
         LOADING,
         GAMEPLAY,
+        PAUSE,
         SHOWAD,
         REVIVE,
         CRASHED,
@@ -79,15 +80,12 @@ public class GameManager : SingeltonBase<GameManager>
         currentGameState = gameState;
 
         GameObject screen;
-        if (gameState != GameState.SHOWAD && screens.TryGetValue(previousGameState, out screen) && screen)
+        if (gameState != GameState.SHOWAD && gameState != previousGameState && screens.TryGetValue(previousGameState, out screen))
         {
-            screen.SetActive(false);
+            Destroy(screen);
+            screens.Remove(previousGameState);
         }
-        if (screens.TryGetValue(gameState, out screen) && screen)
-        {
-            screen.SetActive(true);
-        }
-        else
+        if (!screens.TryGetValue(gameState, out screen) || !screen)
         {
             Object prefab = Resources.Load("MenusNew/" + gameState);
             if (prefab)

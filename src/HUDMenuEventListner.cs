@@ -1,7 +1,8 @@
 using UnityEngine;
+using CarDerby2017;
 
 /// <summary>
-/// The round's HUD: the player's health and armour bars and the respawn button.
+/// The round's HUD: the player's health and armour bars, the pause button and the respawn button.
 /// </summary>
 public class HUDMenuEventListner : MonoBehaviour
 {
@@ -24,5 +25,13 @@ public class HUDMenuEventListner : MonoBehaviour
     public void ShowRespawnButton()
     {
         respawnButton.SetActive(true);
+    }
+
+    /// <summary>The pause button: time stops until the pause menu resumes, restarts or exits.</summary>
+    public void onClickPause()
+    {
+        isPaused = true;
+        Time.timeScale = 0;
+        SingeltonBase<GameManager>.Instance.ChangeState(GameManager.SoundState.BUTTONCLICKSOUND, GameManager.GameState.PAUSE);
     }
 }

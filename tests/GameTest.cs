@@ -43,6 +43,7 @@ public abstract class GameTest
         UserPrefs.currentEpisode = episode;
         UserPrefs.currentLevel = level;
         Engine.LoadScene(Game.ArenaScenes[episode - 1]);
+        Manager.ChangeState(GameManager.GameState.GAMEPLAY);
         if (setup != null) setup(ManagerOperations.instance);
         Engine.Run(seconds);
         return ManagerOperations.instance;

@@ -88,17 +88,21 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void SettingsAndShopOpenTheirScreens()
+    public void SettingsOpenAndGoBackLeavingNothingRunningAndTheShopOpens()
     {
         MainMenuEventListner menu = MainMenu();
         menu.ShowSettings();
         LevelSettingsMenuEventListner settings = Find<LevelSettingsMenuEventListner>();
         Assert.Equal(State.LEVELSETTINGS, Current);
+        settings.HideMenu();
+        Engine.Run(2f);
+        Assert.Equal(State.MAINMENU, Current);
+        Assert.False(settings);
+        Assert.Empty(Engine.exceptions);
 
         menu.ShowShopMenu();
         Assert.Equal(State.STORE, Current);
         Assert.NotNull(Find<StoreMenuEventListner>());
-        Assert.False(settings.gameObject.activeSelf);
     }
 
     [Fact]
@@ -224,40 +228,52 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void SettingsLeadToThePolicyTheShopAndBack()
+    public void SettingsLeadToThePolicyAndTheShop()
     {
         LevelSettingsMenuEventListner s = Settings();
         Assert.Contains("https://www.studio.example/privacy-policy", Output(s.OpenPrivacyPolicy));
-
-        s.HideMenu();
-        Assert.Equal(State.MAINMENU, Current);
-        Assert.False(s.gameObject.activeSelf);
         s.ShowShopMenu();
         Assert.Equal(State.STORE, Current);
     }
 
-    [Fact]
-    public void PausingHidesTheHudAndLeavingBringsItBackWithSound()
+    static PauseMenuEventListner Pause(ManagerOperations arena)
     {
-        ManagerOperations arena = Arena();
-        PauseMenuEventListner pause = Open<PauseMenuEventListner>("Pause");
-        Assert.True(arena.gamePaused);
+        arena.HUD.GetComponent<HUDMenuEventListner>().onClickPause();
+        Engine.Step();
+        return Find<PauseMenuEventListner>();
+    }
+
+    [Fact]
+    public void TheHudsPauseButtonStopsTheRoundAndResumeGoesOnWithTheHudAndSound()
+    {
+        ManagerOperations arena = Arena(seconds: 8f);
+        Transform opponent = Car(1).carController.transform;
+        PauseMenuEventListner pause = Pause(arena);
+        Vector3 before = opponent.position;
+        Engine.Run(1f);
+        Assert.Equal(before, opponent.position);
+        Assert.True(arena.gamePaused && HUDMenuEventListner.isPaused);
         Assert.False(arena.HUD.activeSelf);
 
         AudioListener.volume = 0f;
-        Object.Destroy(pause.gameObject);
-        Engine.Step();
-        Assert.False(arena.gamePaused);
+        pause.onClickResume();
+        Engine.Run(1f);
+        Assert.Equal(State.GAMEPLAY, Current);
+        Assert.False(pause);
+        Assert.False(arena.gamePaused || HUDMenuEventListner.isPaused);
         Assert.True(arena.HUD.activeSelf);
         Assert.Equal(1f, AudioListener.volume);
         Assert.True(SingeltonBase<SoundManager>.Instance.vehicleEngineSoundSource.isPlaying);
+        Assert.NotEqual(before, opponent.position);
+
+        Pause(arena);
+        Assert.False(arena.HUD.activeSelf);
     }
 
     [Fact]
     public void PauseChangesControlsAndSound()
     {
-        Arena();
-        PauseMenuEventListner pause = Open<PauseMenuEventListner>("Pause");
+        PauseMenuEventListner pause = Pause(Arena());
         Assert.Equal("sound-select", Sprite(pause.soundBtn));
 
         pause.ChangeControlToTilt();
@@ -272,8 +288,7 @@ public class MenuTests : GameTest
     public void RestartLoadsTheEpisodesArenaAgain()
     {
         ManagerOperations arena = Arena(episode: 2);
-        PauseMenuEventListner pause = Open<PauseMenuEventListner>("Pause");
-        pause.onClickRestart();
+        Pause(arena).onClickRestart();
         Assert.Equal(State.LOADING, Current);
         Assert.NotNull(Find<LoadingMenuEventListner>());
 
@@ -284,27 +299,11 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void ResumeReturnsToThePreviousState()
-    {
-        ManagerOperations arena = Arena();
-        Manager.ChangeState(State.GAMEPLAY);
-        Manager.ChangeState(State.SHOWAD);
-        PauseMenuEventListner pause = Open<PauseMenuEventListner>("Pause");
-        Time.timeScale = 0f;
-
-        pause.onClickResume();
-
-        Assert.Equal(State.GAMEPLAY, Current);
-        Assert.Equal(1f, Time.timeScale);
-        Assert.True(arena.HUD.activeSelf);
-    }
-
-    [Fact]
     public void ExitGoesBackToTheMainMenu()
     {
-        Arena();
-        Open<PauseMenuEventListner>("Pause").onClickExit();
+        Pause(Arena()).onClickExit();
         Engine.Step();
+        Assert.Equal(1f, Time.timeScale);
 
         Assert.Equal(Game.MenusScene, Engine.loadedScene);
         Assert.Equal(State.MAINMENU, Current);
@@ -400,5 +399,27 @@ public class MenuTests : GameTest
         Manager.ChangeState(State.LEVELSELECTION);
         Level(levels, 6).SendMessage("OnClick");
         Assert.Equal(State.LEVELNOTUNLOCKED, Current);
+    }
+
+    [Fact]
+    public void AnEpisodeWithAnUnlockedLevelIsChosenOnTheCarouselPlayedAndSaved()
+    {
+        UserPrefs.unlockLevelsArrays[1] = 1;
+        Menus();
+        CarouselEventListenerNew carousel = Find<CarouselEventListenerNew>();
+        carousel.SelectEpisode(3);
+        Assert.Equal(1, UserPrefs.currentEpisode);
+        Assert.Equal(0, SingeltonBase<SoundManager>.Instance.gamePlayEffectsSource.oneShotCount);
+        carousel.SelectEpisode(2);
+        Assert.Equal(2, UserPrefs.currentEpisode);
+        Assert.Equal(1, SingeltonBase<SoundManager>.Instance.gamePlayEffectsSource.oneShotCount);
+
+        Find<MainMenuEventListner>().Play();
+        Engine.Step();
+        Level(Find<LevelSelectionMenuManager>(), 1).SendMessage("OnClick");
+        Engine.Run(1.2f);
+        Assert.Equal(Game.ArenaScenes[1], Engine.loadedScene);
+        ManagerOperations.instance.LevelComplete();
+        Assert.Equal("1,2,0", PlayerPrefs.GetString("unlockLevelsArrays", ""));
     }
 }
