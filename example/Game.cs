@@ -111,8 +111,8 @@ public static class Game
         health.healthFillImage = Child(health.healthCanvas.gameObject, "Fill").AddComponent<Image>();
         health.smoke = Child(go, "Smoke", new Vector3(0, 0.8f, 1.5f)).AddComponent<ParticleSystem>();
         health.sparks = Child(go, "Sparks").AddComponent<ParticleSystem>();
-        health.WeakPoint1 = WeakPoint(go, "WeakPointRear", -1.8f);
-        health.WeakPoint2 = WeakPoint(go, "WeakPointFront", 1.8f);
+        health.WeakPoint1 = WeakPoint(go, "WeakPointRear", -2.4f);
+        health.WeakPoint2 = WeakPoint(go, "WeakPointFront", 2.4f);
         health.destructableObjects = new[] { Child(go, "Bumper", new Vector3(0, 0.3f, 2f)).AddComponent<MeshRenderer>() };
         GameObject guards = Child(go, "Guards", default(Vector3), false);
         health.guards = new GameObject[7];
@@ -121,13 +121,14 @@ public static class Game
 
         COC_Vehicle_Weapons_Handler weapons = go.AddComponent<COC_Vehicle_Weapons_Handler>();
         weapons.bulletPrefab = bullet;
-        weapons.muzzle = Child(go, "Muzzle", new Vector3(0, 0.5f, 3f)).transform;
+        weapons.muzzle = Child(go, "Muzzle", new Vector3(0, 0.5f, 3.5f)).transform;
     }
 
+    // A weak point sticks out of the body box at the nose or tail, so a hit there touches it first.
     static Collider WeakPoint(GameObject car, string name, float z)
     {
         BoxCollider box = Child(car, name, new Vector3(0, 0, z)).AddComponent<BoxCollider>();
-        box.size = new Vector3(1.8f, 1f, 0.4f);
+        box.size = new Vector3(1.8f, 1f, 0.8f);
         return box;
     }
 

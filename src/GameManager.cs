@@ -106,6 +106,7 @@ public class GameManager : SingeltonBase<GameManager>
                 Application.LoadLevel("MenusScene");
                 break;
             case GameState.REVIVE:
+                ManagerOperations.instance.carAccounts.RespawnPlayerCar();
                 ManagerOperations.instance.personAccounts.RevivePlayer();
                 break;
         }

@@ -34,4 +34,11 @@ public class HUDMenuEventListner : MonoBehaviour
         Time.timeScale = 0;
         SingeltonBase<GameManager>.Instance.ChangeState(GameManager.SoundState.BUTTONCLICKSOUND, GameManager.GameState.PAUSE);
     }
+
+    /// <summary>The respawn button: the stuck player's car is put back at the reposition point.</summary>
+    public void onClickRespawn()
+    {
+        ManagerOperations.instance.carAccounts.RepositionPlayerCar();
+        respawnButton.SetActive(false);
+    }
 }

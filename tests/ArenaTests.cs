@@ -152,7 +152,7 @@ public class ArenaTests : GameTest
     }
 
     [Fact]
-    public void AStuckCarShowsThePlayerTheRespawnButtonOrTurnsAnOpponentOver()
+    public void AStuckCarShowsThePlayerTheRespawnButtonThatPutsItBackOrTurnsAnOpponentOver()
     {
         CarController opponent = Opponent();
         Player.CheckForNearestCarAndEnterit();
@@ -164,8 +164,13 @@ public class ArenaTests : GameTest
             for (int i = 0; i < 150; i++) car.SetVehicleControllerControls(0f, 1f, 0f, 0f);
         }
 
-        Assert.True(ManagerOperations.instance.HUD.GetComponent<HUDMenuEventListner>().respawnButton.activeSelf);
+        HUDMenuEventListner hud = ManagerOperations.instance.HUD.GetComponent<HUDMenuEventListner>();
+        Assert.True(hud.respawnButton.activeSelf);
         Assert.True(opponent.objectRigidbody.angularVelocity.magnitude > 1f);
+
+        hud.onClickRespawn();
+        Assert.Equal(ManagerOperations.instance.carAccounts.repositionPoint.position, playersCar.transform.position);
+        Assert.False(hud.respawnButton.activeSelf);
     }
 
     [Fact]

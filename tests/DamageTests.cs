@@ -40,16 +40,21 @@ public class DamageTests : GameTest
     }
 
     [Fact]
-    public void AFullHitOnAWeakPointAlsoDamagesTheCarItself()
+    public void DrivingNoseOnIntoACarHitsTheWeakPointAndDamagesTheCarItselfToo()
     {
         Arena();
+        Player.CheckForNearestCarAndEnterit();
         ManagerOperations.instance.playerTookDamage = true;
-        playerCollisionChecker.collisionTime = 5f;
-        CarHealth health = Car(0).carHealth;
+        Car(1).carHealth.TakeDamage(50f);
+        CarController car = Car(0).carController;
+        car.transform.position = Car(1).carController.transform.position + new Vector3(6f, 0, 0);
+        car.SetVehicleControllerControls(0f, 1f, 0f, 0f);
 
-        health.gameObject.SendMessage("OnCollisionEnter", Hit(Car(1), 4f, health.WeakPoint1));
+        Engine.Run(1f);
 
-        Assert.Equal(96f, health.currHealth, 3);
+        float hit = 100f - Car(1).carHealth.currHealth;
+        Assert.True(hit > 3f);
+        Assert.Equal(2f * hit, 100f - Car(0).carHealth.currHealth, 3);
     }
 
     [Fact]

@@ -6,36 +6,6 @@ using Xunit;
 public class RosterTests : GameTest
 {
     [Fact]
-    public void RepositioningHoldsThePlayersCarForASecondAtTheRepositionPoint()
-    {
-        ManagerOperations arena = Arena();
-        Player.CheckForNearestCarAndEnterit();
-        CarController car = Car(0).carController;
-        car.transform.position = new Vector3(30, 0, 30);
-
-        arena.carAccounts.RepositionPlayerCar();
-        Assert.Equal(arena.carAccounts.repositionPoint.position, car.transform.position);
-        Assert.True(car.objectRigidbody.isKinematic && !car.VC.enabled);
-        Engine.Run(1.1f);
-        Assert.True(!car.objectRigidbody.isKinematic && car.VC.enabled);
-    }
-
-    [Fact]
-    public void DeadSlotsAreRefilledWithThePlayersCarAtTheFirstSpawnPoint()
-    {
-        ManagerOperations arena = Arena();
-        arena.playerTookDamage = true;
-        Car(2).carHealth.TakeDamage(10f);
-        Car(2).carHealth.TakeDamage(100f);
-
-        arena.carAccounts.RespawnPlayerCar();
-
-        Assert.StartsWith("PlayerCar0", Car(2).carController.name);
-        Assert.Equal(arena.carAccounts.carSpawningTransforms[0].position, Car(2).carController.transform.position);
-        Assert.True(Car(2).IsAlive());
-    }
-
-    [Fact]
     public void TheFireComplexBurnsForASecond()
     {
         ManagerOperations arena = Arena();
@@ -59,16 +29,21 @@ public class RosterTests : GameTest
     }
 
     [Fact]
-    public void OnEarlyLevelsThePlayersCarIsPutBackInsteadOfDying()
+    public void OnEarlyLevelsThePlayersCarAtZeroIsPutBackInsteadOfDying()
     {
         ManagerOperations arena = Arena(level: 5);
         Player.CheckForNearestCarAndEnterit();
-        arena.carAccounts.DeclareDead(Car(0).carController);
-        Assert.True(Car(0).IsAlive() && Car(0).carController.objectRigidbody.isKinematic);
+        CarController car = Car(0).carController;
+        car.transform.position = new Vector3(30, 0, 30);
+        car.carHealth.TakeDamage(100f);
+        Assert.Equal(arena.carAccounts.repositionPoint.position, car.transform.position);
+        Assert.True(Car(0).IsAlive() && car.objectRigidbody.isKinematic && !car.VC.enabled);
+        Engine.Run(1.1f);
+        Assert.True(!car.objectRigidbody.isKinematic && car.VC.enabled);
 
-        arena = Arena(level: 6);
+        Arena(level: 6);
         Player.CheckForNearestCarAndEnterit();
-        arena.carAccounts.DeclareDead(Car(0).carController);
+        Car(0).carHealth.TakeDamage(100f);
         Assert.False(Car(0).IsAlive());
         Engine.Run(1.1f);
         Assert.Equal(GameManager.GameState.CRASHED, Current);

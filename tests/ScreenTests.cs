@@ -82,11 +82,16 @@ public class ScreenTests : GameTest
     }
 
     [Fact]
-    public void ReviveBringsThePlayerBackAfterARewardedAd()
+    public void ReviveBringsThePlayerBackWithACarAfterARewardedAd()
     {
-        ManagerOperations arena = Arena();
+        ManagerOperations arena = Arena(level: 6);
         PersonController before = Player;
-        LevelCrashMenuLocalize crash = Crash(arena);
+        Player.CheckForNearestCarAndEnterit();
+        Car(0).carHealth.TakeDamage(100f);
+        Car(2).carHealth.TakeDamage(100f);
+        Car(2).carHealth.TakeDamage(100f);
+        Engine.Run(1.1f);
+        LevelCrashMenuLocalize crash = Find<LevelCrashMenuLocalize>();
         string output = Output(crash.btnRevive);
         Engine.Step();
 
@@ -96,6 +101,14 @@ public class ScreenTests : GameTest
         Assert.Contains("rewarded ad requested for zone rewardedVideo", output);
         Assert.False(crash);
         Assert.True(arena.HUD.activeSelf);
+
+        // Every dead slot gets a player's car at the first spawn point; the new player drives one.
+        Assert.Equal(arena.carAccounts.carSpawningTransforms[0].position, Car(2).carController.transform.position);
+        Player.CheckForNearestCarAndEnterit();
+        Assert.True(Car(0).occupyingPersonStatus == Player && Car(0).IsAlive());
+        Car(0).carController.SetVehicleControllerControls(0f, 1f, 0f, 0f);
+        Engine.Run(1f);
+        Assert.True(Forward(Car(0).carController) > 5f);
     }
 
     [Fact]

@@ -23,7 +23,7 @@ namespace CarDerby2017
 
         public bool IsAlive()
         {
-            return !declaredDead && carController && carHealth.IsAlive();
+            return !declaredDead && carController;
         }
 
         public void DeclareDead()
