@@ -21,7 +21,8 @@ public static class Game
         Engine.Reset();
         prefabs.Clear();
         GameObject bullet = Prefab("Bullet", BuildBullet);
-        for (int i = 0; i < 3; i++) Prefab("PlayerCar" + i, go => BuildCar(go, bullet));
+        // A player's car is marked as the player's in its prefab, so it shows its health on the HUD.
+        for (int i = 0; i < 3; i++) Prefab("PlayerCar" + i, go => BuildCar(go, bullet).isPlayer = true);
         for (int i = 0; i < 4; i++) Prefab("OpponentCar" + i, go => BuildCar(go, bullet));
         Prefab("Player", BuildPerson);
         Prefab("Opponent", BuildPerson);
@@ -89,7 +90,7 @@ public static class Game
         box.size = new Vector3(0.3f, 0.3f, 0.6f);
     }
 
-    static void BuildCar(GameObject go, GameObject bullet)
+    static CarHealth BuildCar(GameObject go, GameObject bullet)
     {
         go.tag = "Car";
         Rigidbody body = go.AddComponent<Rigidbody>();
@@ -122,6 +123,7 @@ public static class Game
         COC_Vehicle_Weapons_Handler weapons = go.AddComponent<COC_Vehicle_Weapons_Handler>();
         weapons.bulletPrefab = bullet;
         weapons.muzzle = Child(go, "Muzzle", new Vector3(0, 0.5f, 3.5f)).transform;
+        return health;
     }
 
     // A weak point sticks out of the body box at the nose or tail, so a hit there touches it first.

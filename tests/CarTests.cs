@@ -9,12 +9,14 @@ public class CarTests : GameTest
     public void AiArmourKeepsTheGuardsOfItsTier()
     {
         ManagerOperations arena = Arena(level: 12);
-        Assert.Equal(new[] { true, false, true, true, false, true, false }, Car(1).carHealth.guards.Select(g => g.activeInHierarchy));
+        bool[] active = Car(1).carHealth.guards.Select(g => g.activeInHierarchy).ToArray();
+        Assert.True(active[0] != active[1] && active[2] && active[3] != active[4] && active[5] && !active[6]);
         Assert.Equal(40f / 200f, Car(1).carHealth.GetArmorRatio());
 
         CarHealth health = Car(2).carHealth;
         health.SetAIArmor(2);
-        Assert.Equal(new[] { true, false, true, true, false, false, false }, health.guards.Select(g => g.activeInHierarchy));
+        active = health.guards.Select(g => g.activeInHierarchy).ToArray();
+        Assert.True(active[0] != active[1] && active[2] && active[3] != active[4] && !active[5] && !active[6]);
         Assert.Equal(30f / 200f, health.GetArmorRatio());
     }
 

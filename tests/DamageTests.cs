@@ -95,7 +95,7 @@ public class DamageTests : GameTest
         Arena();
         ManagerOperations.instance.playerTookDamage = true;
         CarHealth health = Car(1).carHealth;
-        GameObject guard = health.guards[0];
+        GameObject guard = health.guards.First(g => g.activeInHierarchy);
         Assert.False(health.GetComponent<CarDamage>().enabled);
 
         health.TakeDamage(6f);

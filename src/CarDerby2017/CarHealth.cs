@@ -43,9 +43,14 @@ namespace CarDerby2017
         {
             carController = GetComponent<CarController>();
 
-            // The emission module must be cached before SetBarColorSizeAndSmoke uses it just
-            // below.
+            // The emission module and, for a player's car, the HUD listener must be cached before
+            // SetBarColorSizeAndSmoke uses them just below.
             emissionModule = smoke.emission;
+
+            if(ManagerOperations.instance && ManagerOperations.instance.HUD)
+            {
+                eventListenerHUD = ManagerOperations.instance.HUD.GetComponent<HUDMenuEventListner>();
+            }
 
             // maxHealth must be nonzero here, since its inverse drives every health ratio.
             ResetHealth();
@@ -56,11 +61,6 @@ namespace CarDerby2017
 
             GetCollisionSoundSource();
 
-            if(ManagerOperations.instance && ManagerOperations.instance.HUD)
-            {
-                eventListenerHUD = ManagerOperations.instance.HUD.GetComponent<HUDMenuEventListner>();
-            }
-            
             if (ManagerOperations.instance)
             {
                 isDemoScene = ManagerOperations.instance.isDemoScene;
@@ -413,7 +413,7 @@ namespace CarDerby2017
             switch (l)
             {
                 case 0:
-                    firstGuard = Random.Range(0, 1);
+                    firstGuard = Random.Range(0, 2);
                     for (int i = 0; i < guards.Length; i++) {
                         if (i != firstGuard)
                         {
@@ -422,7 +422,7 @@ namespace CarDerby2017
                     }
                     break;
                 case 1:
-                    firstGuard = Random.Range(0, 1);
+                    firstGuard = Random.Range(0, 2);
                     int secondGuard = 2;
                     for (int i = 0; i < guards.Length; i++) {
                         if (i != firstGuard && i != secondGuard)
@@ -432,9 +432,9 @@ namespace CarDerby2017
                     }
                     break;
                 case 2:
-                    firstGuard = Random.Range(0, 1);
+                    firstGuard = Random.Range(0, 2);
                     secondGuard = 2;
-                    int thirdGuard = Random.Range(3, 4);
+                    int thirdGuard = Random.Range(3, 5);
                     for (int i = 0; i < guards.Length; i++) {
                         if (i != firstGuard && i != secondGuard && i != thirdGuard)
                         {
@@ -443,9 +443,9 @@ namespace CarDerby2017
                     }
                     break;
                 case 3:
-                    firstGuard = Random.Range(0, 1);
+                    firstGuard = Random.Range(0, 2);
                     secondGuard = 2;
-                    thirdGuard = Random.Range(3, 4);
+                    thirdGuard = Random.Range(3, 5);
                     int fourthGuard = 5;
                     for (int i = 0; i < guards.Length; i++) {
                         if (i != firstGuard && i != secondGuard && i != thirdGuard && i != fourthGuard)
@@ -455,9 +455,9 @@ namespace CarDerby2017
                     }
                     break;
                 case 4:
-                    firstGuard = Random.Range(0, 1);
+                    firstGuard = Random.Range(0, 2);
                     secondGuard = 2;
-                    thirdGuard = Random.Range(3, 4);
+                    thirdGuard = Random.Range(3, 5);
                     fourthGuard = 5;
                     int fifthGuard = 6;
                     for (int i = 0; i < guards.Length; i++) {
