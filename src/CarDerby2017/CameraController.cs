@@ -53,9 +53,10 @@ namespace CarDerby2017
 
         private IEnumerator FromSecondCarToFirstCar()
         {
-            // Idle keeps LateUpdate from moving the position, so this coroutine alone places the
-            // camera.
+            // Idle keeps StartFieldView and StartCarView from switching views, and LateUpdate is
+            // off while this coroutine alone places and turns the camera.
             cameraType = CameraType.Idle;
+            enabled = false;
 
             Transform originalCarTransform = ManagerOperations.instance.carAccounts.carSpawningTransforms[1];
             // The camera starts 30 units behind and 5 above spawn point 1, and ends at the same
@@ -82,6 +83,7 @@ namespace CarDerby2017
                 transform.eulerAngles = Vector3.Lerp(initialRot, finalRot, t);
                 yield return null;
             }
+            enabled = true;
         }
 
         /// <summary>
@@ -105,6 +107,7 @@ namespace CarDerby2017
                 else
                 {
                     targetToFollow = ManagerOperations.instance.carAccounts.cars[Random.Range(1, ManagerOperations.instance.carAccounts.cars.Length)].carController.transform;
+                    targetRigidBody = targetToFollow.GetComponent<Rigidbody>();
                     cameraType = CameraType.FollowCar;
                 }
 

@@ -150,7 +150,9 @@ namespace CarDerby2017
 					}
 				}
 			}
-			CameraObject.instance.Init();
+			if(CameraObject.instance){
+				CameraObject.instance.Init();
+			}
 		}
 
 		bool CanRespawnPlayer()
@@ -204,7 +206,7 @@ namespace CarDerby2017
 			if(player == personControllerScript)
 			{
 				cameraController.ChangeCameraType(CameraType.GivingRoundView, player.transform);
-				Destroy(player);
+				Destroy(player.gameObject);
 				ManagerOperations.instance.Invoke("LevelFail", 1.0f);
 			}
 
