@@ -150,7 +150,6 @@ public class PauseMenuEventListner : MonoBehaviour
         SingeltonBase<GameManager>.Instance.ChangeState(GameManager.GameState.SHOWAD);
 
         
-        UserPrefs.Save();
         // Time.timeScale is global and carries over scene loads, so it is reset to 1 before
         // loading.
         Time.timeScale = 1;
@@ -166,6 +165,7 @@ public class PauseMenuEventListner : MonoBehaviour
             UserPrefs.isSound = true;
             UserPrefs.isAudioDisabled = false;
         }
+        UserPrefs.Save();
 
         // The Loading prefab must be under a Resources folder at MenusNew/Loading. Otherwise
         // Instantiate receives null and throws.
@@ -178,7 +178,6 @@ public class PauseMenuEventListner : MonoBehaviour
         
         SingeltonBase<SubMenusManager>.Instance.EnableHud();
         Time.timeScale = 1;
-        UserPrefs.Save();
         Time.timeScale = 1;
         // Resume returns to whatever state was active before the pause.
         SingeltonBase<GameManager>.Instance.ChangeState(GameManager.SoundState.BUTTONCLICKSOUND, SingeltonBase<GameManager>.Instance.GetPreviousGameState());
@@ -187,6 +186,7 @@ public class PauseMenuEventListner : MonoBehaviour
             UserPrefs.isSound = true;
             UserPrefs.isAudioDisabled = false;
         }
+        UserPrefs.Save();
     }
 
     public void onClickExit()
