@@ -19,10 +19,9 @@ public class LevelSelectionMenuManager : MonoBehaviour {
         }
 		// Opens the panel that holds the furthest unlocked episode-1 level, at 8 levels per panel.
 		// For example, a count of 9 gives (9-1)/8 = 1, the second panel.
-		int n = (UserPrefs.unlockLevelsArrays [0] - 1) / levelsPerPanel;
-		currentPanel = n;
+		currentPanel = (UserPrefs.unlockLevelsArrays [0] - 1) / levelsPerPanel;
 		for (int i = 0; i < panels.Length; i++) {
-			if (i == n) {
+			if (i == currentPanel) {
 				panels [i].SetActive (true);
 			} else {
 				panels [i].SetActive (false);
@@ -71,19 +70,19 @@ public class LevelSelectionMenuManager : MonoBehaviour {
 		}
 		// Wraps from the first panel to the last. MoveFrom then slides the new panel in from local
 		// x -700 to 0.
-		currentPanel = (currentPanel == 0) ? currentPanel = panels.Length - 1 : currentPanel - 1;
+		currentPanel = (currentPanel == 0) ? panels.Length - 1 : currentPanel - 1;
 		panels [currentPanel].SetActive (true);
 		panels [currentPanel].transform.localPosition = new Vector3(0, 0, 0);
-		iTween.MoveFrom(panels[currentPanel], iTween.Hash("x", -700, "time",(float) 1.3, "isLocal", true, "easeType", iTween.EaseType.easeOutCubic));
+		iTween.MoveFrom(panels[currentPanel], iTween.Hash("x", -700, "time", 1.3f, "isLocal", true, "easeType", iTween.EaseType.easeOutCubic));
 	}
 	
 	public void RightPanel(){
 		if (panels [currentPanel].activeSelf) {
 			panels [currentPanel].SetActive (false);
 		}
-		currentPanel = (currentPanel == panels.Length - 1) ? currentPanel = 0 : currentPanel + 1;
+		currentPanel = (currentPanel == panels.Length - 1) ? 0 : currentPanel + 1;
 		panels [currentPanel].SetActive (true);
 		panels [currentPanel].transform.localPosition = new Vector3(0, 0, 0);
-		iTween.MoveFrom(panels[currentPanel], iTween.Hash("x", 700, "time",(float) 1.3, "isLocal", true, "easeType", iTween.EaseType.easeOutCubic));
+		iTween.MoveFrom(panels[currentPanel], iTween.Hash("x", 700, "time", 1.3f, "isLocal", true, "easeType", iTween.EaseType.easeOutCubic));
 	}
 }

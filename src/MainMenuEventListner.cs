@@ -252,14 +252,14 @@ public class MainMenuEventListner : MonoBehaviour
             SocialBtn.GetComponentInChildren<UISprite>().spriteName = "share-p";
             // Moves the panel 0.8 world units down from its current position. The other branch
             // moves it back up by the same amount.
-            iTween.MoveTo(socialPanel, iTween.Hash("y", socialPanel.transform.position.y - 0.8f, "time", (double)0.4,
+            iTween.MoveTo(socialPanel, iTween.Hash("y", socialPanel.transform.position.y - 0.8f, "time", 0.4,
                 "easetype", iTween.EaseType.easeInOutCubic));
         }
         else
         {
             SocialBtn.GetComponentInChildren<UISprite>().spriteName = "share-up";
 
-            iTween.MoveTo(socialPanel, iTween.Hash("y", socialPanel.transform.position.y + 0.8f, "time", (double)0.4,
+            iTween.MoveTo(socialPanel, iTween.Hash("y", socialPanel.transform.position.y + 0.8f, "time", 0.4,
                 "easetype", iTween.EaseType.easeInOutCubic));
         }
 

@@ -178,7 +178,6 @@ public class PauseMenuEventListner : MonoBehaviour
         
         SingeltonBase<SubMenusManager>.Instance.EnableHud();
         Time.timeScale = 1;
-        Time.timeScale = 1;
         // Resume returns to whatever state was active before the pause.
         SingeltonBase<GameManager>.Instance.ChangeState(GameManager.SoundState.BUTTONCLICKSOUND, SingeltonBase<GameManager>.Instance.GetPreviousGameState());
         if (UserPrefs.isAudioDisabled)

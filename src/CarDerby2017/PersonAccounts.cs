@@ -243,11 +243,11 @@ namespace CarDerby2017
 			GameObject personGameObject;
 			if(isPlayer)
 			{
-				personGameObject = Instantiate(playerPrefab) as GameObject;
+				personGameObject = Instantiate(playerPrefab);
 			}
 			else
 			{
-				personGameObject = Instantiate(enemyPrefab) as GameObject;
+				personGameObject = Instantiate(enemyPrefab);
 			}
 			personGameObject.transform.position = spawnTransform.position;
 			personGameObject.transform.rotation = spawnTransform.rotation;
