@@ -12,7 +12,7 @@ public class CarouselEventListenerNew : MonoBehaviour
         updateOverlay();
     }
 
-    public void UnlockEpisdoe(int episodeNumber)
+    public void UnlockEpisode(int episodeNumber)
     {
         if (UserPrefs.unlockLevelsArrays[episodeNumber - 1] < 1)
         {

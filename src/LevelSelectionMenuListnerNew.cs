@@ -31,11 +31,11 @@ public class LevelSelectionMenuListnerNew : MonoBehaviour {
 			Btn.enabled = false;
 			// Marks the last level played in this episode and starts its sparkle loop after two
 			// seconds.
-			Invoke ("callfunc",2);
+			Invoke ("StartSparksAnim",2);
 		} else if(UserPrefs.LastLevelEp2 == int.Parse (gameObject.name) && UserPrefs.currentEpisode == 2) {
 			selectImage.SetActive(true);
 			Btn.enabled = false;
-			Invoke ("callfunc",2);
+			Invoke ("StartSparksAnim",2);
 		}
 		else {
 			Btn.enabled = false;
@@ -44,7 +44,7 @@ public class LevelSelectionMenuListnerNew : MonoBehaviour {
 
 	}
 
-	void callfunc()
+	void StartSparksAnim()
 	{
 		StartCoroutine (SparksAnim ());
 	}

@@ -167,11 +167,11 @@ namespace CarDerby2017
             SetBarColorSizeAndSmoke();
         }
 
-        void MakeDamage(CarHealth derbyHealth, float damage)
+        void MakeDamage(CarHealth carHealth, float damage)
         {
-            if (derbyHealth)
+            if (carHealth)
             {
-                derbyHealth.TakeDamage(damage);
+                carHealth.TakeDamage(damage);
             }
         }
 
@@ -402,15 +402,15 @@ namespace CarDerby2017
 
         /// <summary>
         /// Levels 0 to 4 keep one to five guards active and hide the rest; any other level leaves
-        /// every guard active. Armour is 10 * (l + 1), so level 2 gives 30. Requires a non-empty
+        /// every guard active. Armour is 10 * (armorLevel + 1), so level 2 gives 30. Requires a non-empty
         /// guards array sharing one parent.
         /// </summary>
-        public void SetAIArmor(int l)
+        public void SetAIArmor(int armorLevel)
         {
             guards[0].transform.parent.gameObject.SetActive(true);
 
             int firstGuard;
-            switch (l)
+            switch (armorLevel)
             {
                 case 0:
                     firstGuard = Random.Range(0, 2);
@@ -469,7 +469,7 @@ namespace CarDerby2017
                     break;
             }
 
-            float newArmor = 10 * (l + 1);
+            float newArmor = 10 * (armorLevel + 1);
 
             if (newArmor > 0f)
             {
