@@ -402,8 +402,8 @@ namespace CarDerby2017
 
         /// <summary>
         /// Levels 0 to 4 keep one to five guards active and hide the rest; any other level leaves
-        /// every guard active. Armour is 10 * (armorLevel + 1), so level 2 gives 30. Requires a non-empty
-        /// guards array sharing one parent.
+        /// every guard active. Armour is 10 * (armorLevel + 1), so level 2 gives 30. Requires a
+        /// non-empty guards array sharing one parent.
         /// </summary>
         public void SetAIArmor(int armorLevel)
         {
